@@ -1,0 +1,131 @@
+using Newtonsoft.Json;
+using RestClient.Net.Abstractions;
+using System.Collections.Generic;
+using System.Text;
+
+namespace BlazorWASM
+{
+    public static class APIUrls
+    {
+        public static string GetCountryPopulationDataUrl()
+        {
+            // The "*" is a placeholder that callers replace with a country code before the request
+            // is sent.
+            return "https://restcountries.eu/rest/v2/alpha/*";
+        }
+        public static string GetUSADailyCases()
+        {
+            return "https://covidtracking.com/api/v1/us/daily.json";
+        }
+
+        public static string GetCountryDailyCases()
+        {
+            // Two placeholders: "*" takes the country slug and "#" the status, so both must be
+            // replaced before use.
+            return "https://api.covid19api.com/dayone/country/*/status/#/live";
+        }
+
+        public static string GetStateDailyCases()
+        {
+            return "https://covidtracking.com/api/v1/states/*/daily.json";
+        }
+
+        public static string GetCountryList()
+        {
+            return "https://api.covid19api.com/countries";
+        }
+    }
+
+    /// <summary>
+    /// Converts bodies between UTF-8 bytes and objects with Newtonsoft.Json for RestClient.Net
+    /// requests and responses.
+    /// </summary>
+    public class NewtonsoftSerializationAdapter : ISerializationAdapter
+    {
+        public TResponseBody Deserialize<TResponseBody>(Response response)
+        {
+            var stringResult = Encoding.UTF8.GetString(response.GetResponseData());
+            // Boxing to object lets the string be cast to the generic TResponseBody, which the
+            // compiler rejects directly.
+            object output = stringResult;
+            // A string target gets the raw text unparsed, because parsing a bare JSON body as a
+            // string would fail or strip quotes.
+            if (typeof(TResponseBody) == typeof(string))
+            {
+                return (TResponseBody)output;
+            }
+            else
+                return JsonConvert.DeserializeObject<TResponseBody>(stringResult);
+        }
+
+        public byte[] Serialize<TRequestBody>(TRequestBody value, IHeadersCollection requestHeaders)
+        {
+            var jsonObject = JsonConvert.SerializeObject(value);
+            var stringResult = Encoding.UTF8.GetBytes(jsonObject);
+            return stringResult;
+        }
+    }
+
+    public class APICountry
+    {
+        public string Country;
+        public string Slug;
+        public string ISO2;
+    }
+
+    public class ParallelCountryInformation
+    {
+        public string Name { get; set; }
+        public string Population { get; set; }
+
+        public int ConfirmedCases { get; set; }
+        public int RecoveredCases { get; set; }
+        public int DeathCases { get; set; }
+
+        public List<CovidTimeStep> ConfirmedTimeSteps { get; set; }
+        public List<CovidTimeStep> DeathTimeSteps { get; set; }
+        public List<CovidTimeStep> DeathPer100kTimeSteps { get; set; }
+    }
+
+    public class ComboCountry
+    {
+        public string name;
+        public string code;
+    }
+
+
+    /// <summary>
+    /// Every field is a string, so null or missing JSON values deserialize without error; callers
+    /// must parse numbers themselves.
+    /// </summary>
+    public class StateResponse
+    {
+        public string date;
+        public string state;
+        public string positive;
+        public string negative;
+        public string pending;
+        public string hospitalizedCurrently;
+        public string hospitalizedCumulative;
+        public string inIcuCurrently;
+        public string inIcuCumulative;
+        public string onVentilatorCurrently;
+        public string onVentilatorCumulative;
+        public string recovered;
+        public string dataQualityGrade;
+        public string lastUpdateEt;
+        public string hash;
+        public string dateChecked;
+        public string death;
+        public string hospitalized;
+        public string total;
+        public string totalTestResults;
+        public string posNeg;
+        public string fips;
+        public string deathIncrease;
+        public string hospitalizedIncrease;
+        public string negativeIncrease;
+        public string positiveIncrease;
+        public string totalTestResultIncrease;
+    }
+}
