@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using RestClient.Net.Abstractions;
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -7,32 +8,47 @@ namespace BlazorWASM
 {
     public static class APIUrls
     {
+        /// <summary>
+        /// When set, such as "http://127.0.0.1:5001", it takes the place of the scheme and host of
+        /// every URL below.
+        /// </summary>
+        public static string ApiBaseAddress { get; set; }
+
+        private static string WithApiBaseAddress(string url)
+        {
+            if (string.IsNullOrEmpty(ApiBaseAddress))
+            {
+                return url;
+            }
+            return ApiBaseAddress.TrimEnd('/') + url.Substring(url.IndexOf('/', url.IndexOf("//") + 2));
+        }
+
         public static string GetCountryPopulationDataUrl()
         {
             // The "*" is a placeholder that callers replace with a country code before the request
             // is sent.
-            return "https://restcountries.eu/rest/v2/alpha/*";
+            return WithApiBaseAddress("https://restcountries.eu/rest/v2/alpha/*");
         }
         public static string GetUSADailyCases()
         {
-            return "https://covidtracking.com/api/v1/us/daily.json";
+            return WithApiBaseAddress("https://covidtracking.com/api/v1/us/daily.json");
         }
 
         public static string GetCountryDailyCases()
         {
             // Two placeholders: "*" takes the country slug and "#" the status, so both must be
             // replaced before use.
-            return "https://api.covid19api.com/dayone/country/*/status/#/live";
+            return WithApiBaseAddress("https://api.covid19api.com/dayone/country/*/status/#/live");
         }
 
         public static string GetStateDailyCases()
         {
-            return "https://covidtracking.com/api/v1/states/*/daily.json";
+            return WithApiBaseAddress("https://covidtracking.com/api/v1/states/*/daily.json");
         }
 
         public static string GetCountryList()
         {
-            return "https://api.covid19api.com/countries";
+            return WithApiBaseAddress("https://api.covid19api.com/countries");
         }
     }
 
@@ -85,6 +101,42 @@ namespace BlazorWASM
         public List<CovidTimeStep> ConfirmedTimeSteps { get; set; }
         public List<CovidTimeStep> DeathTimeSteps { get; set; }
         public List<CovidTimeStep> DeathPer100kTimeSteps { get; set; }
+    }
+
+    /// <summary>
+    /// One day of one status of a country, as charted.
+    /// </summary>
+    public class CovidTimeStep
+    {
+        public int Cases { get; set; }
+        public DateTime Date { get; set; }
+        public double Lat { get; set; }
+        public double Lon { get; set; }
+        public string City { get; set; }
+        public string CityCode { get; set; }
+        public string Country { get; set; }
+        public string CountryCode { get; set; }
+        public string Province { get; set; }
+        public string Status { get; set; }
+        public string NameParameter { get; set; }
+    }
+
+    /// <summary>
+    /// A row of the daily cases feed. Every field is a string; callers parse Cases, Lat, Lon and
+    /// Date themselves.
+    /// </summary>
+    public class RestCountry
+    {
+        public string Cases;
+        public string Date;
+        public string Lat;
+        public string Lon;
+        public string City;
+        public string CityCode;
+        public string Country;
+        public string CountryCode;
+        public string Province;
+        public string Status;
     }
 
     public class ComboCountry

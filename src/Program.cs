@@ -18,6 +18,7 @@ namespace BlazorWASM
             // app was served from.
             builder.Services.AddTransient(sp => new HttpClient { BaseAddress = new Uri(builder.HostEnvironment.BaseAddress) });
             builder.Services.AddDevExpressBlazor();
+            APIUrls.ApiBaseAddress = builder.Configuration["ApiBaseAddress"];
 
             await builder.Build().RunAsync();
         }
