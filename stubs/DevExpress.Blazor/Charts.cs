@@ -1,7 +1,6 @@
 // Stand-in for the charts of DevExpress.Blazor, which the package registry does not serve. A chart
 // library is a renderer, so this one only groups and summarizes the data as the page asks and
 // draws each series as a small SVG whose points carry their argument and value in a title.
-using DevExpress.Blazor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System;
