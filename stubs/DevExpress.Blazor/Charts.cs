@@ -138,6 +138,14 @@ namespace DevExpress.Blazor
             return number.ToString("0.##", CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The points as an SVG points list, such as "75,0 225,28".
+        /// </summary>
+        protected static string FormatPoints(IEnumerable<PointF> points)
+        {
+            return string.Join(" ", points.Select(p => Format(p.X) + "," + Format(p.Y)));
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             var values = Settings.Points.Select(p => Convert.ToDouble(p.Value)).ToList();
@@ -171,7 +179,7 @@ namespace DevExpress.Blazor
         protected override void DrawSeries(RenderTreeBuilder builder, List<PointF> points, double step)
         {
             builder.OpenElement(4, "polyline");
-            builder.AddAttribute(5, "points", string.Join(" ", points.Select(p => Format(p.X) + "," + Format(p.Y))));
+            builder.AddAttribute(5, "points", FormatPoints(points));
             builder.AddAttribute(6, "fill", "none");
             builder.AddAttribute(7, "stroke", "currentColor");
             builder.CloseElement();
@@ -205,7 +213,7 @@ namespace DevExpress.Blazor
             }
             builder.OpenElement(4, "polygon");
             builder.AddAttribute(5, "points", Format(points[0].X) + "," + Format(ChartHeight) + " "
-                + string.Join(" ", points.Select(p => Format(p.X) + "," + Format(p.Y))) + " "
+                + FormatPoints(points) + " "
                 + Format(points[^1].X) + "," + Format(ChartHeight));
             builder.AddAttribute(6, "fill", "currentColor");
             builder.AddAttribute(7, "fill-opacity", "0.4");
