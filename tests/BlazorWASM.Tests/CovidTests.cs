@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace BlazorWASM.Tests
@@ -29,11 +30,11 @@ namespace BlazorWASM.Tests
             return cut.FindAll("div.arrange-horizontally")[1].Children.ToList();
         }
 
-        private IElement Add(string countryCode)
+        private async Task<IElement> Add(string countryCode)
         {
             var count = Columns().Count;
-            cut.Find("select").Change(countryCode);
-            cut.Find("button").Click();
+            await cut.Find("select").ChangeAsync(countryCode);
+            await cut.Find("button").ClickAsync();
             cut.WaitForState(() => Columns().Count == count + 1, Timeout);
             return Columns().Last();
         }
@@ -63,9 +64,9 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddCountryWithoutProvincesShowsTotalsAndCharts()
+        public async Task AddCountryWithoutProvincesShowsTotalsAndCharts()
         {
-            var column = Add("IS");
+            var column = await Add("IS");
 
             Assert.StartsWith("Iceland", Text(column));
             Assert.Contains("Population: 40000", Text(column));
@@ -80,15 +81,15 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddSumsProvincesPerDayAndCutsTheUnitedKingdomName()
+        public async Task AddSumsProvincesPerDayAndCutsTheUnitedKingdomName()
         {
-            var australia = Add("AU");
+            var australia = await Add("AU");
             Assert.Contains("Total Cases: 11", Text(australia));
             Assert.Contains("Total Deaths: 3", Text(australia));
             Assert.Equal(new[] { "03/01: 8", "03/02: 11" }, Chart(australia, 0));
             Assert.Equal(new[] { "03/01: 1", "03/02: 3" }, Chart(australia, 1));
 
-            var unitedKingdom = Add("GB");
+            var unitedKingdom = await Add("GB");
             Assert.StartsWith("United Kingdom of Great Britain and Northern Ireland", Text(unitedKingdom));
             Assert.Contains("Population: 67000000", Text(unitedKingdom));
             Assert.Contains("Total Cases: 40", Text(unitedKingdom));
@@ -96,9 +97,9 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddUnitedStatesBuildsTheColumnFromTheUsDailyFeed()
+        public async Task AddUnitedStatesBuildsTheColumnFromTheUsDailyFeed()
         {
-            var column = Add("US");
+            var column = await Add("US");
 
             Assert.Contains("Population: 331000000", Text(column));
             Assert.Contains("Total Cases: 300", Text(column));
@@ -109,12 +110,12 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void FromAndToDatesNarrowTheDaysWithBothBoundsLeftOut()
+        public async Task FromAndToDatesNarrowTheDaysWithBothBoundsLeftOut()
         {
-            cut.FindAll("input[type=date]")[0].Change("2020-03-01");
-            cut.FindAll("input[type=date]")[1].Change("2021-03-01");
+            await cut.FindAll("input[type=date]")[0].ChangeAsync("2020-03-01");
+            await cut.FindAll("input[type=date]")[1].ChangeAsync("2021-03-01");
 
-            var column = Add("IS");
+            var column = await Add("IS");
 
             Assert.Contains("Total Cases: 18", Text(column));
             Assert.Contains("Total Deaths: 3", Text(column));
@@ -122,30 +123,30 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void FifthAddWarnsAndRemoveClearsTheWarning()
+        public async Task FifthAddWarnsAndRemoveClearsTheWarning()
         {
             for (var i = 0; i < 4; i++)
             {
-                Add("IS");
+                await Add("IS");
             }
 
-            cut.Find("button").Click();
+            await cut.Find("button").ClickAsync();
 
             cut.WaitForAssertion(() => Assert.Equal("Only 4 data sets can be compared at the moment", cut.Find("span").TextContent), Timeout);
             Assert.Equal(4, Columns().Count);
 
-            Columns()[0].QuerySelector("button").Click();
+            await Columns()[0].QuerySelector("button").ClickAsync();
 
             cut.WaitForAssertion(() => Assert.Equal("", cut.Find("span").TextContent), Timeout);
             Assert.Equal(3, Columns().Count);
         }
 
         [Fact]
-        public void AddWithNoCountryOrWithThePlaceholderDoesNothing()
+        public async Task AddWithNoCountryOrWithThePlaceholderDoesNothing()
         {
-            cut.Find("button").Click();
-            cut.Find("select").Change("");
-            cut.Find("button").Click();
+            await cut.Find("button").ClickAsync();
+            await cut.Find("select").ChangeAsync("");
+            await cut.Find("button").ClickAsync();
 
             Assert.Empty(Columns());
             Assert.Equal("", cut.Find("span").TextContent);

@@ -3,6 +3,7 @@ using Bunit;
 using Syncfusion.Blazor.SfPdfViewer;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace BlazorWASM.Tests
@@ -19,14 +20,14 @@ namespace BlazorWASM.Tests
             cut = Render<Index>();
         }
 
-        private void Click(string text)
+        private async Task Click(string text)
         {
-            cut.FindAll("button").Single(b => b.TextContent == text).Click();
+            await cut.FindAll("button").Single(b => b.TextContent == text).ClickAsync();
         }
 
-        private void Change(string selector, object value, int index = 0)
+        private async Task Change(string selector, object value, int index = 0)
         {
-            cut.FindAll(selector)[index].Change(value);
+            await cut.FindAll(selector)[index].ChangeAsync(value);
         }
 
         private List<PdfAnnotation> Annotations()
@@ -35,9 +36,9 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddTextMarkupAddsAHighlightAnUnderlineAndAStrikethrough()
+        public async Task AddTextMarkupAddsAHighlightAnUnderlineAndAStrikethrough()
         {
-            Click("AddTextMarkupAnnotation");
+            await Click("AddTextMarkupAnnotation");
 
             var annotations = Annotations();
             Assert.Equal(new AnnotationType?[] { AnnotationType.Highlight, AnnotationType.Underline, AnnotationType.Strikethrough }, annotations.Select(a => a.Type));
@@ -52,9 +53,9 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddMultiLineTextMarkupAddsAFourLineHighlightAndUnderline()
+        public async Task AddMultiLineTextMarkupAddsAFourLineHighlightAndUnderline()
         {
-            Click("AddMultiLineTextMarkup");
+            await Click("AddMultiLineTextMarkup");
 
             var annotations = Annotations();
             Assert.Equal(new AnnotationType?[] { AnnotationType.Highlight, AnnotationType.Underline }, annotations.Select(a => a.Type));
@@ -64,11 +65,11 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddGetedAnnotationAddsTheFirstAnnotationAgainUnderANewId()
+        public async Task AddGetedAnnotationAddsTheFirstAnnotationAgainUnderANewId()
         {
-            Click("AddTextMarkupAnnotation");
-            Click("GetAnnotation");
-            Click("AddGetedAnnotation");
+            await Click("AddTextMarkupAnnotation");
+            await Click("GetAnnotation");
+            await Click("AddGetedAnnotation");
 
             var annotations = Annotations();
             Assert.Equal(4, annotations.Count);
@@ -78,10 +79,10 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void UpdateAnnotationEditsTheFirstAnnotation()
+        public async Task UpdateAnnotationEditsTheFirstAnnotation()
         {
-            Click("AddTextMarkupAnnotation");
-            Click("UpdateAnnotation");
+            await Click("AddTextMarkupAnnotation");
+            await Click("UpdateAnnotation");
 
             var annotations = Annotations();
             Assert.Equal("LanviDex", annotations[0].Author);
@@ -93,19 +94,19 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void UpdateAnnotationDetailsEditsTheSelectedAnnotationAndItsComments()
+        public async Task UpdateAnnotationDetailsEditsTheSelectedAnnotationAndItsComments()
         {
-            Click("AddTextMarkupAnnotation");
-            Click("AddShapeAnnotation");
-            Change("#Author", "Reviewer");
-            Change("#Comment", "Looked at");
-            Change("select#Status", "Accepted");
+            await Click("AddTextMarkupAnnotation");
+            await Click("AddShapeAnnotation");
+            await Change("#Author", "Reviewer");
+            await Change("#Comment", "Looked at");
+            await Change("select#Status", "Accepted");
 
-            Click("UpdateAnnotationDetails");
+            await Click("UpdateAnnotationDetails");
             Assert.DoesNotContain(Annotations(), a => a.Author == "Reviewer");
 
-            cut.FindAll(".pdf-annotations > li")[1].Click();
-            Click("UpdateAnnotationDetails");
+            await cut.FindAll(".pdf-annotations > li")[1].ClickAsync();
+            await Click("UpdateAnnotationDetails");
 
             var underline = Annotations()[1];
             Assert.Equal("Reviewer", underline.Author);
@@ -118,28 +119,28 @@ namespace BlazorWASM.Tests
             Assert.Equal("Accepted", underline.Comments[2].Review.State);
             Assert.Equal("Privevik", Annotations()[2].Author);
 
-            cut.FindAll(".pdf-annotations > li")[3].Click();
-            Click("UpdateAnnotationDetails");
+            await cut.FindAll(".pdf-annotations > li")[3].ClickAsync();
+            await Click("UpdateAnnotationDetails");
 
             Assert.Equal(new[] { "ReplyComment1", "ReplyComment2" }, Annotations()[3].Comments.Select(c => c.Note));
         }
 
         [Fact]
-        public void AddShapeAnnotationAddsALineWithItsHeadsAndValues()
+        public async Task AddShapeAnnotationAddsALineWithItsHeadsAndValues()
         {
-            Change("#VertexX1", "200");
-            Change("#LineHeadStart", "OpenArrow");
-            Change("#LineHeadEnd", "Diamond");
-            Change("#Opacity", "50");
-            Change("#FillColor", "#ff0000");
-            Change("#StrokeColor", "#00ff00");
-            Change("#Thickness", "3");
-            Change("#Thickness", "");
-            Change("#IsPrint", false);
-            Change("#StrokeColor", true, 1);
-            Change("#AddAuthor", "Maker");
+            await Change("#VertexX1", "200");
+            await Change("#LineHeadStart", "OpenArrow");
+            await Change("#LineHeadEnd", "Diamond");
+            await Change("#Opacity", "50");
+            await Change("#FillColor", "#ff0000");
+            await Change("#StrokeColor", "#00ff00");
+            await Change("#Thickness", "3");
+            await Change("#Thickness", "");
+            await Change("#IsPrint", false);
+            await Change("#StrokeColor", true, 1);
+            await Change("#AddAuthor", "Maker");
 
-            Click("AddShapeAnnotation");
+            await Click("AddShapeAnnotation");
 
             var line = Annotations().Single();
             Assert.Equal(AnnotationType.Line, line.Type);
@@ -159,25 +160,25 @@ namespace BlazorWASM.Tests
         }
 
         [Fact]
-        public void AddShapeAnnotationAddsAPolygonFromCollectedPointsAndARectangleFromItsBounds()
+        public async Task AddShapeAnnotationAddsAPolygonFromCollectedPointsAndARectangleFromItsBounds()
         {
-            Change("select#Status", "Polygon", 1);
-            Change("#VertexX", "20");
-            Click("AddVertexPoint");
-            Change("#VertexX", "60");
-            Change("#VertexY", "40");
-            Click("AddVertexPoint");
-            Change("#IsReplyAdd", true);
-            Click("AddShapeAnnotation");
+            await Change("select#Status", "Polygon", 1);
+            await Change("#VertexX", "20");
+            await Click("AddVertexPoint");
+            await Change("#VertexX", "60");
+            await Change("#VertexY", "40");
+            await Click("AddVertexPoint");
+            await Change("#IsReplyAdd", true);
+            await Click("AddShapeAnnotation");
 
-            Change("select#Status", "Rectangle", 1);
-            Change("#X", "5");
-            Change("#Width", "50");
-            Change("#Height", "20");
-            Click("AddShapeAnnotation");
+            await Change("select#Status", "Rectangle", 1);
+            await Change("#X", "5");
+            await Change("#Width", "50");
+            await Change("#Height", "20");
+            await Click("AddShapeAnnotation");
 
-            Change("select#Status", "Polygon", 1);
-            Click("AddShapeAnnotation");
+            await Change("select#Status", "Polygon", 1);
+            await Click("AddShapeAnnotation");
 
             var annotations = Annotations();
             Assert.Equal(AnnotationType.Polygon, annotations[0].Type);
