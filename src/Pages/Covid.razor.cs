@@ -698,9 +698,9 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                     timeStepCollectionDeath = timeStepCollectionDeath.OrderBy(t => t.Date).ToList();
 
                     // The latest day in the feed can report zero deaths. That trailing zero is
-                    // dropped so the chart and total don't fall to 0 at the end. This needs at
-                    // least one death step inside the date range.
-                    if (timeStepCollectionDeath.Last().Cases == 0)
+                    // dropped so the chart and total don't fall to 0 at the end. A range without
+                    // death steps has nothing to drop.
+                    if (timeStepCollectionDeath.Any() && timeStepCollectionDeath.Last().Cases == 0)
                     {
                         timeStepCollectionDeath.Remove(timeStepCollectionDeath.Last());
                     }
@@ -752,8 +752,8 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                     }
 
                     // If the new last step is also zero, the total falls back to the entry before
-                    // it. That requires at least two remaining steps.
-                    if (lastEntryDeath != null && lastEntryDeath.Cases == 0)
+                    // it. A single remaining zero step is the total itself.
+                    if (lastEntryDeath != null && lastEntryDeath.Cases == 0 && timeStepCollectionDeath.Count > 1)
                     {
                         countryToAdd.DeathCases = timeStepCollectionDeath[timeStepCollectionDeath.Count - 2].Cases;
                     }
@@ -839,7 +839,7 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                     timeStepCollectionConfirmed = timeStepCollectionConfirmed.OrderBy(t => t.Date).ToList();
                     timeStepCollectionDeath = timeStepCollectionDeath.OrderBy(t => t.Date).ToList();
 
-                    if (timeStepCollectionDeath.Last().Cases == 0)
+                    if (timeStepCollectionDeath.Any() && timeStepCollectionDeath.Last().Cases == 0)
                     {
                         timeStepCollectionDeath.Remove(timeStepCollectionDeath.Last());
                     }
@@ -915,7 +915,7 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                             countryToAdd.ConfirmedCases = lastEntryConfirmed.Cases;
                         }
 
-                        if (lastEntryDeath != null && lastEntryDeath.Cases == 0)
+                        if (lastEntryDeath != null && lastEntryDeath.Cases == 0 && combinedCollectionDeath.Count > 1)
                         {
                             countryToAdd.DeathCases = combinedCollectionDeath[combinedCollectionDeath.Count-2].Cases;
                         }else         
@@ -932,10 +932,6 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                         timeStepCollectionConfirmed = timeStepCollectionConfirmed.OrderBy(t => t.Date).ToList();
                         timeStepCollectionDeath = timeStepCollectionDeath.OrderBy(t => t.Date).ToList();
 
-                        if (timeStepCollectionDeath.Last().Cases == 0)
-                        {
-                            timeStepCollectionDeath.Remove(timeStepCollectionDeath.Last());
-                        }
                         countryToAdd.ConfirmedTimeSteps = new List<CovidTimeStep>(timeStepCollectionConfirmed);
                         countryToAdd.DeathTimeSteps = new List<CovidTimeStep>(timeStepCollectionDeath);
 
@@ -967,7 +963,7 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                             countryToAdd.ConfirmedCases = lastEntryConfirmed.Cases;
                            }
 
-                        if (lastEntryDeath != null && lastEntryDeath.Cases == 0)
+                        if (lastEntryDeath != null && lastEntryDeath.Cases == 0 && timeStepCollectionDeath.Count > 1)
                         {
                             countryToAdd.DeathCases = timeStepCollectionDeath[timeStepCollectionDeath.Count - 2].Cases;
                         }

@@ -122,6 +122,25 @@ namespace BlazorWASM.Tests
             Assert.Equal(new[] { "03/02: 18" }, Chart(column, 0));
         }
 
+        /// <summary>
+        /// Ranges that hold no death step, a single zero step, or two zero steps (the US's first days).
+        /// </summary>
+        [Theory]
+        [InlineData("2020-03-01", "2020-03-02", "US", "Total Cases: 0")]
+        [InlineData("2020-03-01", "2020-03-02", "IS", "Total Cases: 0")]
+        [InlineData("2021-03-01", "2021-03-03", "IS", "Total Cases: 0")]
+        [InlineData("2020-01-21", "2020-01-24", "US", "Total Cases: 1")]
+        public async Task AddWithARangeWithoutDeathsShowsZeroDeaths(string from, string to, string countryCode, string cases)
+        {
+            await cut.FindAll("input[type=date]")[0].ChangeAsync(from);
+            await cut.FindAll("input[type=date]")[1].ChangeAsync(to);
+
+            var column = await Add(countryCode);
+
+            Assert.Contains(cases, Text(column));
+            Assert.Contains("Total Deaths: 0", Text(column));
+        }
+
         [Fact]
         public async Task FifthAddWarnsAndRemoveClearsTheWarning()
         {
