@@ -264,6 +264,7 @@ namespace BlazorWASM.Pages
             AddOption(builder, 182, "Circle");
             AddOption(builder, 186, "Polygon");
             builder.CloseElement();
+            builder.CloseElement();
 
             // Opacity is entered as a percentage from 0 to 100 and divided by 100 when the shape
             // is built.
@@ -361,9 +362,8 @@ namespace BlazorWASM.Pages
 
             AddButton(builder, 590, "AddShapeAnnotation", AddShapeAnnotation);
 
-            // These calls unwind the elements still open from the side panel cell, table row,
-            // table and outer div.
-            builder.CloseElement();
+            // These calls unwind the elements still open from the side panel div and cell,
+            // table row, table and outer div.
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
@@ -578,6 +578,7 @@ namespace BlazorWASM.Pages
             // into the next.
             vertextPointCount = 0;
             VertexPoints = new List<VertexPoint>();
+            vertexPointString = "";
         }
 
         /// <summary>
