@@ -194,7 +194,7 @@ namespace BlazorWASM.Pages
         /// <summary>
         /// The vertex point count
         /// </summary>
-        private int vertextPointCount = 0;
+        private int vertexPointCount = 0;
 
         /// <summary>
         /// The allowed interactions.
@@ -576,7 +576,7 @@ namespace BlazorWASM.Pages
             ShapeAnnotation = changeEventArgs.Value.ToString();
             // Resets the polygon points so that vertices collected for one shape are not carried
             // into the next.
-            vertextPointCount = 0;
+            vertexPointCount = 0;
             VertexPoints = new List<VertexPoint>();
             vertexPointString = "";
         }
@@ -714,8 +714,8 @@ namespace BlazorWASM.Pages
         public void AddVertexPoint()
         {
             VertexPoint vertexPoint = new VertexPoint { X = VertexX, Y = VertexY };
-            vertexPointString = vertexPointString + "Vertex[" + vertextPointCount + "].X = " + VertexX + " Vertex[" + vertextPointCount + "].Y = " + VertexY + "\n";
-            vertextPointCount++;
+            vertexPointString = vertexPointString + "Vertex[" + vertexPointCount + "].X = " + VertexX + " Vertex[" + vertexPointCount + "].Y = " + VertexY + "\n";
+            vertexPointCount++;
             VertexPoints.Add(vertexPoint);
         }
 
@@ -834,7 +834,7 @@ namespace BlazorWASM.Pages
             SelectedAnnotationId = annotationSelectEventArgs.AnnotationId;
         }
 
-        public void PropertiesChanged(AnnotationPropertiesChangeEventArgs annotationSelectEventArgs)
+        public void PropertiesChanged(AnnotationPropertiesChangeEventArgs annotationPropertiesChangeEventArgs)
         {
         }
 
