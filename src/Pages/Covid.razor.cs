@@ -192,14 +192,14 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                     templateBuilder.AddAttribute(1, "Settings", settings);
                     // The series colour comes from the chart kind: "confirmed" is blue,
                     // "death100k" red, and "death" falls through to black.
-                    templateBuilder.AddAttribute(2, "Color", getColorForCountry(colorStatus));
+                    templateBuilder.AddAttribute(2, "Color", GetColorForStatus(colorStatus));
                     templateBuilder.AddAttribute(3, "ChildContent", (RenderFragment)(pointBuilder =>
                     {
                         pointBuilder.OpenComponent<DxChartSeriesPoint>(0);
                         pointBuilder.AddAttribute(1, "Symbol", ChartPointSymbol.TriangleUp);
                         // The point colour uses the series name, which is always empty here, so
                         // points are black.
-                        pointBuilder.AddAttribute(2, "Color", getColorForCountry(settings.Name));
+                        pointBuilder.AddAttribute(2, "Color", GetColorForStatus(settings.Name));
                         pointBuilder.AddAttribute(3, "Size", 1);
                         pointBuilder.CloseComponent();
                     }));
@@ -563,7 +563,7 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
             }
 
         }
-        public Color getColorForCountry(string status)
+        public Color GetColorForStatus(string status)
         {
             // "confirmed" is tested first. "death" contains neither keyword and so returns the
             // default.
