@@ -32,23 +32,23 @@ namespace BlazorWASM.Pages
         {
         }
 
-       /// <summary>
-       /// The range starts at midnight UTC on 2020-02-01 and ends at the local time of page
-       /// creation.
-       /// </summary>
-       private DateTimeOffset? _fromDate = new DateTimeOffset(2020, 2, 1, 0, 0, 0, new TimeSpan(0)); 
-private DateTimeOffset? _toDate = DateTimeOffset.Now;        
+        /// <summary>
+        /// The range starts at midnight UTC on 2020-02-01 and ends at the local time of page
+        /// creation.
+        /// </summary>
+        private DateTimeOffset? _fromDate = new DateTimeOffset(2020, 2, 1, 0, 0, 0, new TimeSpan(0));
+        private DateTimeOffset? _toDate = DateTimeOffset.Now;
         private DateTimeOffset? FromDate
         {
-            get =>               _fromDate;
-      set =>               _fromDate = value;
-    }
-    
+            get => _fromDate;
+            set => _fromDate = value;
+        }
+
         private DateTimeOffset? ToDate
         {
-            get =>               _toDate;
-      set =>               _toDate = value;
-    }
+            get => _toDate;
+            set => _toDate = value;
+        }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -567,16 +567,17 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
         {
             // "confirmed" is tested first. "death" contains neither keyword and so returns the
             // default.
-            if (status.Contains("confirmed")){
-
+            if (status.Contains("confirmed"))
+            {
                 return Color.Blue;
-        }else if(status.Contains("death100k")){
+            }
+            else if (status.Contains("death100k"))
+            {
                 return Color.Red;
             }
             return Color.Black;
-                
         }
-            
+
 
         /// <summary>
         /// This is async void because it is bound directly as a click handler. Its data arrives
@@ -918,8 +919,8 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                         if (lastEntryDeath != null && lastEntryDeath.Cases == 0 && combinedCollectionDeath.Count > 1)
                         {
                             countryToAdd.DeathCases = combinedCollectionDeath[combinedCollectionDeath.Count-2].Cases;
-                        }else         
-                        if (lastEntryDeath != null)
+                        }
+                        else if (lastEntryDeath != null)
                         {
                             countryToAdd.DeathCases = lastEntryDeath.Cases;
                         }
@@ -959,15 +960,17 @@ private DateTimeOffset? _toDate = DateTimeOffset.Now;
                         var lastEntryConfirmed = timeStepCollectionConfirmed.LastOrDefault();
                         var lastEntryDeath = timeStepCollectionDeath.LastOrDefault();
 
-                        if (lastEntryConfirmed != null) {
+                        if (lastEntryConfirmed != null)
+                        {
                             countryToAdd.ConfirmedCases = lastEntryConfirmed.Cases;
-                           }
+                        }
 
                         if (lastEntryDeath != null && lastEntryDeath.Cases == 0 && timeStepCollectionDeath.Count > 1)
                         {
                             countryToAdd.DeathCases = timeStepCollectionDeath[timeStepCollectionDeath.Count - 2].Cases;
                         }
-                        else if (lastEntryDeath != null) {
+                        else if (lastEntryDeath != null)
+                        {
                             countryToAdd.DeathCases = lastEntryDeath.Cases;
                         }
 
