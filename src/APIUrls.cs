@@ -61,14 +61,13 @@ namespace BlazorWASM
         public TResponseBody Deserialize<TResponseBody>(Response response)
         {
             var stringResult = Encoding.UTF8.GetString(response.GetResponseData());
-            // Boxing to object lets the string be cast to the generic TResponseBody, which the
-            // compiler rejects directly.
-            object output = stringResult;
             // A string target gets the raw text unparsed, because parsing a bare JSON body as a
             // string would fail or strip quotes.
             if (typeof(TResponseBody) == typeof(string))
             {
-                return (TResponseBody)output;
+                // Boxing to object lets the string be cast to the generic TResponseBody, which the
+                // compiler rejects directly.
+                return (TResponseBody)(object)stringResult;
             }
             else
                 return JsonConvert.DeserializeObject<TResponseBody>(stringResult);
@@ -77,8 +76,7 @@ namespace BlazorWASM
         public byte[] Serialize<TRequestBody>(TRequestBody value, IHeadersCollection requestHeaders)
         {
             var jsonObject = JsonConvert.SerializeObject(value);
-            var stringResult = Encoding.UTF8.GetBytes(jsonObject);
-            return stringResult;
+            return Encoding.UTF8.GetBytes(jsonObject);
         }
     }
 
